@@ -84,8 +84,9 @@ namespace HostBackupHelp
         // log日志存储路径 
         public static string ExistPath(string _path)
         {
-            // BaseDirectory ends with a separator, so the relative path is joined straight on.
-            var currentDir = AppDomain.CurrentDomain.BaseDirectory;
+            // The relative path is joined straight on, after a separator: a service host's own
+            // application domain (mono-service) gives BaseDirectory without the trailing one.
+            var currentDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             if (!Directory.Exists(currentDir + _path))
             {
                 // The new-folder path comes from FullName and may differ in form from the plain
