@@ -178,8 +178,7 @@ namespace HostBackupHelp
                             }
                             else
                             {
-                                // A weekly schedule allows at most two days. Tm_Elapsed reads both
-                                // indexes, so a single day passes this check but fails later.
+                                // A weekly schedule allows at most two days.
                                 if (string.IsNullOrEmpty(weekDay) || weekDay.Split(new char[] { ',' }).Length>2)
                                 {
                                     log.WriteErrLog("一周只允许选中两天");
@@ -274,8 +273,13 @@ namespace HostBackupHelp
                     // 12 hours. Only a literal ":00" is removed before parsing the hour, so a
                     // minute value such as "12:30" makes Convert throw.
                     t1 = DateTime.Today.AddDays(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[0])).AddHours(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "")));
-                    // Every tick that has ExecuteTask enforce set creates a new one-second timer.
+                    // Every tick that has ExecuteTask enforce set replaces the one-second timer.
                     // Resetting enforce to 0 below makes this happen once per request.
+                    if (tm != null)
+                    {
+                        tm.Close();
+                        tm.Dispose();
+                    }
                     tm = new System.Timers.Timer();
                     tm.Interval = 1000;
                     tm.Elapsed += Tm_Elapsed;
@@ -312,10 +316,9 @@ namespace HostBackupHelp
                 else
                 {
                     // weekDay values are treated as 0-based and compared against getDayToWeek,
-                    // which runs Monday=1 to Sunday=7, so 0 means Monday. Both indexes [0] and [1]
-                    // are read, so exactly two days must be configured or this throws.
-                    if (getDayToWeek(dtn) == Convert.ToInt32(_sm.weekDay.Split(new char[] { ',' })[0]) + 1 ||
-                        getDayToWeek(dtn) == Convert.ToInt32(_sm.weekDay.Split(new char[] { ',' })[1]) + 1)
+                    // which runs Monday=1 to Sunday=7, so 0 means Monday. Each stored day, one or
+                    // two, is compared.
+                    if (_sm.weekDay.Split(new char[] { ',' }).Any(d => getDayToWeek(dtn) == Convert.ToInt32(d) + 1))
                     {
                         DateTime dt = DateTime.Today.AddHours(Convert.ToInt32(_sm.weekTime.Replace(":00", "")));
                         DateTime dt2 = System.DateTime.Now;

@@ -99,7 +99,7 @@ namespace HostBackupClient
             }
             // This is the restore folder, one level below the share folder that
             // btntestconnection_Click connects to.
-            string dir = string.Format(@"\\{0}\{1}\XinnetRecovery", txtipPath.Text.Trim(), txtuserName.Text.Trim());
+            string dir = string.Format(@"\\{0}\{1}\SoldetiaRecovery", txtipPath.Text.Trim(), txtuserName.Text.Trim());
             try
             {
                 // If net use already lists a live restore connection, the folder is opened without
