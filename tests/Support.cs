@@ -200,7 +200,7 @@ namespace HostBackup.Tests
                 finally
                 {
                     timer.Stop();
-                    window.Form.Dispose();
+                    window.Form?.Dispose();
                 }
             });
             thread.SetApartmentState(ApartmentState.STA);
