@@ -86,13 +86,10 @@ namespace System.ServiceProcess
         public void Stop()
         {
             int pid = Pid();
-            if (pid > 0)
+            Signal("TERM", pid);
+            for (int i = 0; i < 300 && pid > 0 && Directory.Exists("/proc/" + pid); i++)
             {
-                Signal("TERM", pid);
-                for (int i = 0; i < 300 && Directory.Exists("/proc/" + pid); i++)
-                {
-                    Thread.Sleep(100);
-                }
+                Thread.Sleep(100);
             }
         }
 
@@ -101,9 +98,15 @@ namespace System.ServiceProcess
             Signal("USR2", Pid());
         }
 
+        /// <summary>
+        /// Signals the service's process; nothing when it does not run (kill's pid 0 is the caller's own group).
+        /// </summary>
         private static void Signal(string signal, int pid)
         {
-            Process.Start(new ProcessStartInfo("kill", "-" + signal + " " + pid) { UseShellExecute = false }).WaitForExit();
+            if (pid > 0)
+            {
+                Process.Start(new ProcessStartInfo("kill", "-" + signal + " " + pid) { UseShellExecute = false }).WaitForExit();
+            }
         }
 
         public void Refresh()
