@@ -51,11 +51,21 @@ namespace System.ServiceProcess
         }
 
         /// <summary>
-        /// Running while the pid in the lock file lives, else Stopped.
+        /// Stopped unless the pid in the lock file lives. mono-service writes that pid before it calls
+        /// OnStart and catches SIGTERM only after OnStart, so until then the service is StartPending.
         /// </summary>
         public ServiceControllerStatus Status
         {
-            get { return Pid() > 0 ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped; }
+            get
+            {
+                int pid = Pid();
+                if (pid == 0)
+                {
+                    return ServiceControllerStatus.Stopped;
+                }
+                string caught = File.ReadAllLines("/proc/" + pid + "/status").First(l => l.StartsWith("SigCgt:")).Substring(7).Trim();
+                return (Convert.ToUInt64(caught, 16) & (1UL << 14)) != 0 ? ServiceControllerStatus.Running : ServiceControllerStatus.StartPending;
+            }
         }
 
         private int Pid()
@@ -71,10 +81,16 @@ namespace System.ServiceProcess
         public void Start()
         {
             string exe = File.ReadAllText(Path.Combine(Root, ServiceName)).Trim();
+            // mono-service refuses to start while its lock file exists; a service that died without
+            // OnStop leaves one behind.
+            if (Pid() == 0)
+            {
+                File.Delete(LockFile);
+            }
             string args = string.Format("-l:{0} -d:{1} -n:{2} {3}", LockFile, Path.GetDirectoryName(exe), ServiceName, exe);
             Process.Start(new ProcessStartInfo("mono-service", args) { UseShellExecute = false }).WaitForExit();
-            // mono-service goes to the background; wait until it has written its pid.
-            for (int i = 0; i < 100 && Pid() == 0; i++)
+            // mono-service goes to the background; wait until OnStart has returned.
+            for (int i = 0; i < 100 && Status != ServiceControllerStatus.Running; i++)
             {
                 Thread.Sleep(100);
             }

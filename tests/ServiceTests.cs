@@ -60,7 +60,6 @@ namespace HostBackup.Tests
             // The one planned day is tomorrow (0 is Monday).
             Host.ValidSettings((int)DateTime.Today.DayOfWeek % 7 + "");
             Host.SetXml("ExecuteTask", "isExecute", "1");
-            Host.SetXml("ExecuteTask", "enforce", "1");
             Host.SetXml("ExceptionTask", "isErr", "1");
             Host.SetXml("ExceptionTask", "ExecuteTime", DateTime.Now.AddSeconds(12).ToString());
             Host.Service.Start();

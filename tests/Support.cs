@@ -96,6 +96,7 @@ namespace HostBackup.Tests
             Directory.CreateDirectory(Dir + "src/photos");
             File.WriteAllText(Dir + "src/docs/a.txt", "a");
             File.WriteAllText(Dir + "src/photos/b.txt", "b");
+            Directory.CreateDirectory(Path.GetDirectoryName(Settings));
             File.WriteAllText(Settings, "<?xml version=\"1.0\" encoding=\"utf-8\" ?><Settings>"
                 + "<UserSettings ipPath=\"127.0.0.1\" userName=\"acct\" userPwd=\"secret\"></UserSettings>"
                 + "<ScheduledTask isdayandweek=\"1\" dayTime=\"2-12:00\" weekDay=\"" + weekDay + "\" weekTime=\"03:00\" timeOut=\"72\"></ScheduledTask>"

@@ -108,6 +108,7 @@ namespace HostBackupHelp
         /// </summary>
         public void taskStart()
         {            
+            SetStrToXMl("ExecuteTask", "enforce", "1");
             log.WriteInfoLog("任务服务启动");
             // The local variable is the only reference to the timer. Ticks continue while it is
             // enabled.
