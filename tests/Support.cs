@@ -123,7 +123,15 @@ namespace HostBackup.Tests
         public static void SetXml(string node, string attribute, string value)
         {
             XmlDocument doc = Load();
-            ((XmlElement)doc.SelectSingleNode("/Settings/" + node)).SetAttribute(attribute, value);
+            XmlElement element = (XmlElement)doc.SelectSingleNode("/Settings/" + node);
+            if (attribute == null)
+            {
+                element.InnerText = value;
+            }
+            else
+            {
+                element.SetAttribute(attribute, value);
+            }
             File.WriteAllText(Settings, doc.OuterXml);
         }
 

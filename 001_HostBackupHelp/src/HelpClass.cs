@@ -70,6 +70,10 @@ namespace HostBackupHelp
         /// 尝试连接共享的次数
         /// </summary>
         private int errnum { get; set; }
+        /// <summary>
+        /// 当前备份任务正在执行的cmd进程
+        /// </summary>
+        private Process _cmd { get; set; }
         #endregion
 
 
@@ -87,12 +91,12 @@ namespace HostBackupHelp
         /// </summary>
         public HelpClass()
         {
-            // The constructor only records the path when the file exists. Otherwise _XmlPath stays
-            // null and every later XML read fails.
+            // A missing file is made with its defaults, so _XmlPath is always recorded.
             log.isWriteLog = true;
             if (!File.Exists(@"C:\ProgramData\Soldetia\config.xml"))
             {
                 log.WriteErrLog("没有找到配置文件");
+                createXml();
             }
             else
             {
@@ -202,12 +206,10 @@ namespace HostBackupHelp
 
                         //backpathList节点属性多个目录 
                         #region backpathList
-                        if (reader.NodeType == XmlNodeType.Text)
+                        if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "backpathList")
                         {
-                            // Split always returns at least one element, so this check never
-                            // rejects a list. The check covers every text node, not only
-                            // backpathList.
-                            string[] dlist = reader.Value.Split(new char[] {','});
+                            // An empty or blank list has no folder left once empty entries go.
+                            string[] dlist = reader.ReadString().Trim().Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
                             if (dlist.Length<1)
                             {
                                 log.WriteErrLog("备份列表不能为空");
@@ -479,6 +481,20 @@ namespace HostBackupHelp
             {              
                 //初始化下标为0
                 _backRow = 0;
+                // An earlier job's timers end here, its abort flag (timeout or probe) is cleared and
+                // the output of its shell no longer counts.
+                if (_timeoutTr != null)
+                {
+                    _timeoutTr.Close();
+                    _timeoutTr.Dispose();
+                }
+                if (_sttr != null)
+                {
+                    _sttr.Close();
+                    _sttr.Dispose();
+                }
+                _carryMsg = 0;
+                _cmd = null;
                 //初始化超时时间                 
                 TimeOutMillisecond = Convert.ToInt32(_sm.timeOut) * 60 * 60 * 1000;
                 log.WriteInfoLog("-----------------------------" + DateTime.Now.ToString() + "---------------------------------");
@@ -572,11 +588,12 @@ namespace HostBackupHelp
                     log.WriteInfoLog("尝试第" + errnum + "次写入文件");
                     // Creates or overwrites test.txt at the share root. Any exception from this
                     // write is counted as a lost connection.
-                    FileStream iop = new FileStream(this.getPath + "\\test.txt", FileMode.Create, FileAccess.Write);
-                    StreamWriter util = new StreamWriter(iop);
-                    util.WriteLine(" ");
-                    util.Close();
-                    iop.Close();
+                    using (FileStream iop = new FileStream(this.getPath + "\\test.txt", FileMode.Create, FileAccess.Write))
+                    {
+                        StreamWriter util = new StreamWriter(iop);
+                        util.WriteLine(" ");
+                        util.Close();
+                    }
 
                     log.WriteInfoLog("尝试写入成功");
                     // A successful write resets the count, so only consecutive failures can end
@@ -618,9 +635,8 @@ namespace HostBackupHelp
                                 process[j].Kill();
                             }
 
-                            // The retry is set for tomorrow at the dayTime hour. dayTime is read
-                            // even when a weekly schedule is active.
-                            DateTime dt4 = DateTime.Today.AddDays(1).AddHours(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "")));
+                            // The retry is set for tomorrow at the planned hour, of the day or the week plan.
+                            DateTime dt4 = DateTime.Today.AddDays(1).AddHours(Convert.ToInt32(_sm.isdayandweek == 0 ? _sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "") : _sm.weekTime.Replace(":00", "")));
                             SetStrToXMl("ExceptionTask", "ExecuteTime", dt4.ToString());
                             SetStrToXMl("ExceptionTask", "isErr", "1");
                             sendmailtostr("备份客户端邮件", "尝试连接任务三次失败，已终止任务");
@@ -809,7 +825,7 @@ namespace HostBackupHelp
             {
                 // The default file uses a weekly schedule on days 3 and 4 at 03:00, a 72-hour
                 // timeout and empty credentials, so it fails verifySetting until someone fills it
-                // in.
+                // in. It has the nodes that the client and SetStrToXMl write to.
                 StreamWriter sw = File.CreateText(Xmlpath);
                 StringBuilder xmlCreate = new StringBuilder();
                 xmlCreate.AppendLine("<?xml version=\"1.0\" encoding=\"utf-8\" ?>");
@@ -818,6 +834,9 @@ namespace HostBackupHelp
                 xmlCreate.AppendLine("<ScheduledTask isdayandweek=\"1\" dayTime=\"2-12:00\"   weekDay=\"3,4\" weekTime=\"03:00\"  timeOut=\"72\"></ScheduledTask>");
                 xmlCreate.AppendLine("<backpathList></backpathList>");
                 xmlCreate.AppendLine("<emailInfo emailAccount=\"\" emailPwd=\"\" emailStmp=\"\" emailToPath=\"\" isStart=\"0\" ></emailInfo>");
+                xmlCreate.AppendLine("<immediate isExecute=\"0\"></immediate>");
+                xmlCreate.AppendLine("<ExecuteTask isExecute=\"0\" enforce=\"0\"></ExecuteTask>");
+                xmlCreate.AppendLine("<ExceptionTask isErr=\"0\" ExecuteTime=\"\"></ExceptionTask >");
                 xmlCreate.AppendLine("</Settings>");
                 sw.Write(xmlCreate.ToString());
                 sw.Close();
@@ -918,31 +937,34 @@ namespace HostBackupHelp
         {
             bool _check = false;
             SettingsModel sm = new SettingsModel();
-            XmlTextReader reader = new XmlTextReader(_XmlPath);
-            try
+            lock (obj)
             {
-                string temp = string.Empty;
-                while (reader.Read())
+                XmlTextReader reader = new XmlTextReader(_XmlPath);
+                try
                 {
-                    if (reader.NodeType == XmlNodeType.Element && reader.LocalName == _localName)
+                    string temp = string.Empty;
+                    while (reader.Read())
                     {
-                        // The last matching element wins. A missing attribute converts to 0, which
-                        // means false, but non-numeric text makes Convert throw.
-                        _check = (Convert.ToInt32(reader.GetAttribute(_attribute)) == 0 ? 0 : 1) != 0;
+                        if (reader.NodeType == XmlNodeType.Element && reader.LocalName == _localName)
+                        {
+                            // The last matching element wins. A missing attribute converts to 0, which
+                            // means false, but non-numeric text makes Convert throw.
+                            _check = (Convert.ToInt32(reader.GetAttribute(_attribute)) == 0 ? 0 : 1) != 0;
+                        }
                     }
+                    return _check;
                 }
-                return _check;
-            }
-            catch (Exception ex)
-            {
-                log.WriteErrLog(ex.Message);
-                throw;
-            }
-            finally
-            {
-                if (reader != null)
+                catch (Exception ex)
                 {
-                    reader.Close();
+                    log.WriteErrLog(ex.Message);
+                    throw;
+                }
+                finally
+                {
+                    if (reader != null)
+                    {
+                        reader.Close();
+                    }
                 }
             }
         }
@@ -958,29 +980,32 @@ namespace HostBackupHelp
         {
             string _check = string.Empty;
             SettingsModel sm = new SettingsModel();
-            XmlTextReader reader = new XmlTextReader(_XmlPath);
-            try
+            lock (obj)
             {
-                string temp = string.Empty;
-                while (reader.Read())
+                XmlTextReader reader = new XmlTextReader(_XmlPath);
+                try
                 {
-                    if (reader.NodeType == XmlNodeType.Element && reader.LocalName == _localName)
+                    string temp = string.Empty;
+                    while (reader.Read())
                     {
-                        _check = reader.GetAttribute(_attribute);
+                        if (reader.NodeType == XmlNodeType.Element && reader.LocalName == _localName)
+                        {
+                            _check = reader.GetAttribute(_attribute);
+                        }
                     }
+                    return _check;
                 }
-                return _check;
-            }
-            catch (Exception ex)
-            {
-                log.WriteErrLog(ex.Message);
-                throw;
-            }
-            finally
-            {
-                if (reader != null)
+                catch (Exception ex)
                 {
-                    reader.Close();
+                    log.WriteErrLog(ex.Message);
+                    throw;
+                }
+                finally
+                {
+                    if (reader != null)
+                    {
+                        reader.Close();
+                    }
                 }
             }
         }
@@ -1202,12 +1227,12 @@ namespace HostBackupHelp
                     CmdProcess.StartInfo.Verb = "RunAs";
                     CmdProcess.OutputDataReceived += new DataReceivedEventHandler(CmdProcess_OutputDataReceived);
                     CmdProcess.ErrorDataReceived += new DataReceivedEventHandler(CmdProcess_ErrorDataReceived);
-                    // Output is read asynchronously, and the Process object is neither closed nor
-                    // disposed on success, so its events can keep firing after this method
-                    // returns.
+                    // Output is read asynchronously, so its events keep firing after this method
+                    // returns; CmdProcess_Exited closes the Process object once all of it is read.
                     CmdProcess.EnableRaisingEvents = _EnableRaisingEvents;
                     CmdProcess.Exited += new EventHandler(CmdProcess_Exited);
                     CmdProcess.Start();
+                    _cmd = CmdProcess;
                     CmdProcess.StandardInput.WriteLine(StartFileArg);
                     // Async reading must begin after Start. The "exit" line comes after the
                     // command, so the shell closes only once robocopy finishes.
@@ -1254,9 +1279,9 @@ namespace HostBackupHelp
                     log.WriteInfoLog(e.Data);
                     // The ">exit" echo is how the end of one robocopy run is detected: each cmd
                     // session is fed "exit" right after the robocopy line, and the prompt echoes
-                    // it back only once robocopy has returned. Each echo moves the job on to the
-                    // next folder.
-                    if (e.Data.Contains(">exit"))
+                    // it back only once robocopy has returned. Each echo of the job's current
+                    // process moves the job on to the next folder; an earlier job's is not counted.
+                    if (e.Data.Contains(">exit") && sender == _cmd)
                     {
                         _backRow++;
                         // Finishing means every folder has echoed its exit and neither the timeout
@@ -1329,7 +1354,10 @@ namespace HostBackupHelp
         }
         private void CmdProcess_Exited(object sender, EventArgs e)
         {
-
+            // Closed once its output has been read to the end, so no process handle is left open.
+            Process CmdProcess = (Process)sender;
+            CmdProcess.WaitForExit();
+            CmdProcess.Close();
         }
     }
 

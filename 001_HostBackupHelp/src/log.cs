@@ -11,8 +11,8 @@ namespace HostBackupHelp
     public static class log
     {
         /// <summary>
-        /// Only the one-argument WriteInfoLog takes this lock. The per-user overload and
-        /// WriteErrLog open files without it.
+        /// The one-argument WriteInfoLog and WriteErrLog take this lock. The per-user overload
+        /// opens files without it.
         /// </summary>
         private static readonly object obj = new object();
 
@@ -75,9 +75,12 @@ namespace HostBackupHelp
         // 记录系统执行出错log 
         public static void WriteErrLog(string _logstr)
         {
-            using (StreamWriter loginfo = new StreamWriter(ExistPath("logs/Error/") + DateTime.Now.ToString("yyyyMMdd_HH") + ".Log", true, System.Text.Encoding.UTF8))
+            lock (obj)
             {
-                loginfo.WriteLine(System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + "Service:" + _logstr);
+                using (StreamWriter loginfo = new StreamWriter(ExistPath("logs/Error/") + DateTime.Now.ToString("yyyyMMdd_HH") + ".Log", true, System.Text.Encoding.UTF8))
+                {
+                    loginfo.WriteLine(System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss] ") + "Service:" + _logstr);
+                }
             }
         }
 
