@@ -217,6 +217,11 @@ namespace HostBackup.Tests
                 Button task = window.Get<Button>("btnTaskStartOrClose");
                 window.Click("btnTaskStartOrClose_Click");
                 Host.ValidSettings();
+                // Registered without its program, the service cannot start.
+                File.WriteAllText(Host.Dir + "services/HostBackupService", "");
+                window.Click("btnTaskStartOrClose_Click");
+                Assert.Equal("启用任务", task.Text);
+                File.WriteAllText(Host.Dir + "services/HostBackupService", Host.Dir + "HostBackupService.exe");
                 window.Click("btnTaskStartOrClose_Click");
                 Assert.Equal("关闭任务", task.Text);
                 Assert.Equal(ServiceControllerStatus.Running, Host.Service.Status);
@@ -224,11 +229,27 @@ namespace HostBackup.Tests
                 window.Click("btnTaskStartOrClose_Click");
                 Assert.Equal("启用任务", task.Text);
             });
-            Assert.Equal(new[] { "校验配置失败，请检查当前配置或查看日志", "任务启动成功", "任务关闭成功" }, w.Messages);
+            Assert.Equal(new[] { "校验配置失败，请检查当前配置或查看日志", "任务启动失败", "任务启动成功", "任务关闭成功" }, w.Messages);
             Assert.Equal(ServiceControllerStatus.Stopped, Host.Service.Status);
             // Stopping records the retry for tomorrow at the planned hour.
             Assert.Equal("1", Host.Xml("ExceptionTask", "isErr"));
             Assert.Equal(DateTime.Today.AddDays(1).AddHours(3), Convert.ToDateTime(Host.Xml("ExceptionTask", "ExecuteTime")));
+        }
+
+        [Fact]
+        public void AnInfoLogThatCannotBeWrittenIsRecordedInTheErrorLog()
+        {
+            // The client's log joins logs straight onto BaseDirectory, which has no trailing separator here.
+            string logs = AppDomain.CurrentDomain.BaseDirectory + "logs";
+            if (Directory.Exists(logs))
+            {
+                Directory.Delete(logs, true);
+            }
+            Directory.CreateDirectory(logs);
+            File.WriteAllText(logs + "/Info", "");
+            HostBackupClient.log.isWriteLog = true;
+            HostBackupClient.log.WriteInfoLog("启用服务安装");
+            Assert.Contains("IOException", File.ReadAllText(Directory.GetFiles(logs + "/Error").Single()));
         }
 
         [Fact]

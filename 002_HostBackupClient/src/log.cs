@@ -42,7 +42,7 @@ namespace HostBackupClient
             }
             catch(Exception ex)
             {
-                WriteInfoLog(ex.ToString());
+                WriteErrLog(ex.ToString());
             }
         }
         public static void WriteInfoLog(string _logstr,string _userName)

@@ -559,6 +559,7 @@ namespace HostBackupClient
             catch (Exception ex)
             {
                 log.WriteErrLog(ex.Message);
+                MessageBox.Show("发生错误：" + ex.Message);
             }
         }
         /// <summary>
@@ -674,9 +675,10 @@ namespace HostBackupClient
                         }
                     }
                     //对其备份列表
-                    if (reader.NodeType == XmlNodeType.Text)
+                    if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "backpathList")
                     {
-                        string[] paths = reader.Value.Split(new char[] { ',' });
+                        // An empty or blank list has no folder left once empty entries go.
+                        string[] paths = reader.ReadString().Trim().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         if (paths.Length < 1)
                         {
                             log.WriteErrLog("备份列表不能为空");
@@ -789,6 +791,11 @@ namespace HostBackupClient
                             else
                             {
                                 rdbWeek.Checked = true;
+                                // Days ticked on screen but not saved are cleared first.
+                                for (int i = 0; i < ckbWeek.Items.Count; i++)
+                                {
+                                    ckbWeek.SetItemChecked(i, false);
+                                }
                                 foreach (string weekDay in reader.GetAttribute("weekDay").Split(new char[] { ',' }))
                                 {
                                     // Each stored number is a zero-based index into ckbWeek, so
@@ -978,9 +985,9 @@ namespace HostBackupClient
             try
             {
                 // The service is started after installing. OpenOrCloseService logs its own errors,
-                // so this method returns true even when the install or start failed.
+                // so this method tells only whether the service is installed now.
                 OpenOrCloseService(true);
-                return true;
+                return ISWindowsServiceInstalled();
             }
             catch (Exception)
             {
@@ -997,10 +1004,9 @@ namespace HostBackupClient
             Process p = new Process();
             try
             {
-                // This fixed path must match the InstallUtilPath that InstallService checks with
-                // File.Exists. Otherwise the existence test and the process actually started would
-                // refer to different files.
-                p.StartInfo.FileName = @"C:\Windows\Microsoft.NET\Framework\v2.0.50727\InstallUtil.exe ";
+                // The same path as the InstallUtilPath that InstallService checks with File.Exists,
+                // on the system drive.
+                p.StartInfo.FileName = Environment.SystemDirectory.Substring(0, 3) + @"Windows\Microsoft.NET\Framework\v2.0.50727\InstallUtil.exe ";
                 // Every space in the argument string becomes quote-space-quote before it reaches
                 // InstallUtil. For example, "/u C:\app\HostBackupService.exe" is passed as /u"
                 // "C:\app\HostBackupService.exe. Callers pass the switch and the service path
@@ -1486,8 +1492,16 @@ namespace HostBackupClient
                         if (!getServiceState())
                         {
                             OpenOrCloseService(true);
-                            MessageBox.Show("任务启动成功");
-                            btnTaskStartOrClose.Text = "关闭任务"; 
+                            // OpenOrCloseService only logs a failure: the service's state tells.
+                            if (getServiceState())
+                            {
+                                MessageBox.Show("任务启动成功");
+                                btnTaskStartOrClose.Text = "关闭任务"; 
+                            }
+                            else
+                            {
+                                MessageBox.Show("任务启动失败");
+                            }
                         }
                     }
                     else
@@ -1507,12 +1521,21 @@ namespace HostBackupClient
                                 MessageBox.Show("安装成功，启动失败"); 
                             }
                         }
+                        else
+                        {
+                            MessageBox.Show("安装失败");
+                        }
                     }
                 }
             }
             else if (btnTaskStartOrClose.Text.Equals("关闭任务"))
             {
                 OpenOrCloseService(false);
+                if (getServiceState())
+                {
+                    MessageBox.Show("任务关闭失败");
+                    return;
+                }
                 btnTaskStartOrClose.Text = "启用任务";
                 MessageBox.Show("任务关闭成功");
             }
