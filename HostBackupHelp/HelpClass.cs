@@ -139,7 +139,6 @@ namespace HostBackupHelp
                 XmlTextReader reader = new XmlTextReader(_XmlPath);
                 try
                 {
-                    string temp = string.Empty;
                     while (reader.Read())
                     {
                         //UserSettings节点属性，ipPath、userName、userPwd不能为空。
@@ -215,7 +214,6 @@ namespace HostBackupHelp
                                 log.WriteErrLog("备份列表不能为空");
                                 return false;
                             }
-                            dlist = reader.Value.Split(new char[] { ',' });         
                         } 
                         #endregion
                     }
@@ -373,10 +371,9 @@ namespace HostBackupHelp
     /// </summary>
     private void closeRobocopy()
         {
-            Process[] process;
             // Kills every process named Robocopy on the machine, including ones this helper did
             // not start.
-            process = Process.GetProcessesByName("Robocopy");
+            Process[] process = Process.GetProcessesByName("Robocopy");
             for (int i = 0; i < process.Length; i++)
             {
                 process[i].Kill();
@@ -412,8 +409,7 @@ namespace HostBackupHelp
             log.WriteInfoLog("由于异常关闭服务，记录时间到配置文件中。");
             string cmdfileArg = "net use " + getPath + " /del /Y";
             ExecuteByCmd(cmdfileArg, ref errmsg);
-            Process[] process;
-            process = Process.GetProcessesByName("Robocopy");
+            Process[] process = Process.GetProcessesByName("Robocopy");
             for (int i = 0; i < process.Length; i++)
             {
                 process[i].Kill();
@@ -535,10 +531,7 @@ namespace HostBackupHelp
                                                               Path.GetFileNameWithoutExtension(_sm.backList[_backRow]));
                     //备份操作
                     log.WriteInfoLog(StartFileArg);
-                    if (RealAction(StartFileArg, true, ref errmsg))
-                    {
-
-                    }
+                    RealAction(StartFileArg, true, ref errmsg);
                 }
                 else
                 {
@@ -578,10 +571,7 @@ namespace HostBackupHelp
         {
             // A value above 3 marks the job as already ended by success, timeout or failure, so
             // the probe does nothing.
-            if (errnum > 3)
-            {
-            }
-            else
+            if (errnum <= 3)
             {
                 try
                 {
@@ -628,8 +618,7 @@ namespace HostBackupHelp
                             {
                                 log.WriteInfoLog("尝试连接任务三次失败,已关闭磁盘共享");
                             }
-                            Process[] process;
-                            process = Process.GetProcessesByName("Robocopy");
+                            Process[] process = Process.GetProcessesByName("Robocopy");
                             for (int j = 0; j < process.Length; j++)
                             {
                                 process[j].Kill();
@@ -664,12 +653,11 @@ namespace HostBackupHelp
             // Elapsed events actually ran.
             TimeOutMillisecond -= 1000;
             //超时后关闭服务
-            if (TimeOutMillisecond < (1 * 1000))
+            if (TimeOutMillisecond < 1000)
             {
                 errnum = 4;
 
-                Process[] process;
-                process = Process.GetProcessesByName("Robocopy");
+                Process[] process = Process.GetProcessesByName("Robocopy");
                 for (int j = 0; j < process.Length; j++)
                 {
                     process[j].Kill();
@@ -764,7 +752,6 @@ namespace HostBackupHelp
         /// <returns></returns>
         private static bool IsOkCmdNetUse(string _Path)
         {
-            bool flag = false;
             // findstr /c matches the whole path as a literal string. The first output line is
             // dropped. A later line counts only if its first two characters contain "ok".
             string cmdfileArg = string.Format("net use | findstr /c:\"{0}\"", _Path);
@@ -808,7 +795,7 @@ namespace HostBackupHelp
                 p.Close();
                 p.Dispose();
             }
-            return flag;
+            return false;
         }
         /// <summary>
         /// 创建Xml
@@ -890,7 +877,6 @@ namespace HostBackupHelp
             XmlTextReader reader = new XmlTextReader(_XmlPath);
             try
             {
-                string temp = string.Empty;
                 while (reader.Read())
                 {
                     if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "emailInfo")
@@ -900,7 +886,7 @@ namespace HostBackupHelp
                         _sm.emailStmp = reader.GetAttribute("emailStmp");
                         _sm.emailToPath = reader.GetAttribute("emailToPath");
                         // In this method any isStart value other than "0" enables mail.
-                        _sm.isStart = (reader.GetAttribute("isStart") == "0" ? 0 : 1) != 0;
+                        _sm.isStart = reader.GetAttribute("isStart") != "0";
                     }
 
                 }
@@ -936,20 +922,18 @@ namespace HostBackupHelp
         private bool GetXmlToByStr(string _localName, string _attribute)
         {
             bool _check = false;
-            SettingsModel sm = new SettingsModel();
             lock (obj)
             {
                 XmlTextReader reader = new XmlTextReader(_XmlPath);
                 try
                 {
-                    string temp = string.Empty;
                     while (reader.Read())
                     {
                         if (reader.NodeType == XmlNodeType.Element && reader.LocalName == _localName)
                         {
                             // The last matching element wins. A missing attribute converts to 0, which
                             // means false, but non-numeric text makes Convert throw.
-                            _check = (Convert.ToInt32(reader.GetAttribute(_attribute)) == 0 ? 0 : 1) != 0;
+                            _check = Convert.ToInt32(reader.GetAttribute(_attribute)) != 0;
                         }
                     }
                     return _check;
@@ -979,13 +963,11 @@ namespace HostBackupHelp
         private string GetXmlContentByattr(string _localName, string _attribute)
         {
             string _check = string.Empty;
-            SettingsModel sm = new SettingsModel();
             lock (obj)
             {
                 XmlTextReader reader = new XmlTextReader(_XmlPath);
                 try
                 {
-                    string temp = string.Empty;
                     while (reader.Read())
                     {
                         if (reader.NodeType == XmlNodeType.Element && reader.LocalName == _localName)
@@ -1052,7 +1034,6 @@ namespace HostBackupHelp
                 XmlTextReader reader = new XmlTextReader(_XmlPath);
                 try
                 {
-                    string temp = string.Empty;
                     while (reader.Read())
                     {
                         if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "UserSettings")
@@ -1091,7 +1072,7 @@ namespace HostBackupHelp
                             // The mapping here is the reverse of GetEmailInfo: isStart "0" gives
                             // true. sendmailtostr reloads the value through GetEmailInfo before
                             // each send.
-                            sm.isStart = (Convert.ToInt32(reader.GetAttribute("isStart")) == 0 ? 1 : 0) != 0;
+                            sm.isStart = Convert.ToInt32(reader.GetAttribute("isStart")) == 0;
                         }
                     }
                     return sm;
@@ -1209,7 +1190,6 @@ namespace HostBackupHelp
         {
             // Returns true as soon as robocopy has been written to the shell's input. The copy
             // result arrives later through the output events, not through this return value.
-            bool _run;
             lock (obj)
             {
              
@@ -1239,8 +1219,7 @@ namespace HostBackupHelp
                     CmdProcess.BeginOutputReadLine();
                     CmdProcess.BeginErrorReadLine();
                     CmdProcess.StandardInput.WriteLine("exit");
-                    _run = true;
-                    return _run;
+                    return true;
                 }
 
                 catch (Exception ex)
@@ -1252,11 +1231,10 @@ namespace HostBackupHelp
                         CmdProcess.Close();
                         CmdProcess.Dispose();
                     }
-                    _run = false;
                 }
 
             }
-            return _run;
+            return false;
         }
 
         private void CmdProcess_ErrorDataReceived(object sender, DataReceivedEventArgs e)
@@ -1345,7 +1323,7 @@ namespace HostBackupHelp
                             // rest of the list. The method runs on a thread-pool thread, so taking
                             // the same lock in RealAction works because Monitor locks are
                             // re-entrant.
-                            bool run = RealAction(StartFileArg, true,ref errmsg);
+                            RealAction(StartFileArg, true,ref errmsg);
                         }
 
                     }
