@@ -29,7 +29,7 @@ namespace HostBackupHelp
         /// <summary>
         /// 挂载disk 对应的路径 
         /// </summary>
-        private string getPath { get; set; }
+        private string _sharePath { get; set; }
         /// <summary>
         /// 执行错误信息
         /// </summary>
@@ -45,11 +45,11 @@ namespace HostBackupHelp
         /// <summary>
         /// 标记下次计划的执行时间
         /// </summary>
-        private DateTime t1 = new DateTime();
+        private DateTime _nextRunTime = new DateTime();
         /// <summary>
         /// 任务的执行时间
         /// </summary>
-        private System.Timers.Timer tm;
+        private System.Timers.Timer _scheduleTimer;
         /// <summary>
         /// 备份任务超时时间，单位是毫秒
         /// </summary>
@@ -61,7 +61,7 @@ namespace HostBackupHelp
         /// <summary>
         /// 尝试访问共享目录计时器
         /// </summary>
-        private System.Timers.Timer _sttr { get; set; }
+        private System.Timers.Timer _probeTimer { get; set; }
         /// <summary>
         /// 执行备份列表的下标
         /// </summary>
@@ -116,10 +116,10 @@ namespace HostBackupHelp
             log.WriteInfoLog("任务服务启动");
             // The local variable is the only reference to the timer. Ticks continue while it is
             // enabled.
-            System.Timers.Timer tis = new System.Timers.Timer();
-            tis.Interval = 5000;
-            tis.Elapsed += _tis_Elapsed;
-            tis.Start();  
+            System.Timers.Timer pollTimer = new System.Timers.Timer();
+            pollTimer.Interval = 5000;
+            pollTimer.Elapsed += pollTimer_Elapsed;
+            pollTimer.Start();  
         }
         #endregion
 
@@ -234,7 +234,7 @@ namespace HostBackupHelp
             }
         }
         #endregion
-        private void _tis_Elapsed(object sender, ElapsedEventArgs e)
+        private void pollTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             #region 立即执行  通过修改本地配置文件改变isExecute节点的属性（0或者1）控制
             // The settings file is polled every 5 seconds. Setting isExecute to 1 requests one
@@ -273,18 +273,18 @@ namespace HostBackupHelp
                     // dayTime has the form "days-HH:00". Example: "2-12:00" gives today + 2 days +
                     // 12 hours. Only a literal ":00" is removed before parsing the hour, so a
                     // minute value such as "12:30" makes Convert throw.
-                    t1 = DateTime.Today.AddDays(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[0])).AddHours(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "")));
+                    _nextRunTime = DateTime.Today.AddDays(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[0])).AddHours(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "")));
                     // Every tick that has ExecuteTask enforce set replaces the one-second timer.
                     // Resetting enforce to 0 below makes this happen once per request.
-                    if (tm != null)
+                    if (_scheduleTimer != null)
                     {
-                        tm.Close();
-                        tm.Dispose();
+                        _scheduleTimer.Close();
+                        _scheduleTimer.Dispose();
                     }
-                    tm = new System.Timers.Timer();
-                    tm.Interval = 1000;
-                    tm.Elapsed += Tm_Elapsed;
-                    tm.Start();
+                    _scheduleTimer = new System.Timers.Timer();
+                    _scheduleTimer.Interval = 1000;
+                    _scheduleTimer.Elapsed += _scheduleTimer_Elapsed;
+                    _scheduleTimer.Start();
                     SetStrToXMl("ExecuteTask", "enforce", "0");
                 }
                 else
@@ -296,21 +296,21 @@ namespace HostBackupHelp
             #endregion
         }
 
-        private void Tm_Elapsed(object sender, ElapsedEventArgs e)
+        private void _scheduleTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (GetXmlToByStr("ExecuteTask", "isExecute"))
             {
-                DateTime dtn = System.DateTime.Now;
-                TimeSpan ts5 = t1 - dtn;
+                DateTime now = DateTime.Now;
+                TimeSpan untilNextRun = _nextRunTime - now;
                 if (_sm.isdayandweek == 0)
                 {
                     // The next run fires when the target is between 0 and 1 second ahead. With a
                     // one-second timer that can be missed or hit twice if a tick is late.
-                    if (ts5.TotalSeconds <= 1 && ts5.TotalSeconds >= 0)
+                    if (untilNextRun.TotalSeconds <= 1 && untilNextRun.TotalSeconds >= 0)
                     {
                         // After firing, the next run is computed again from today, so a daily
                         // schedule of "N-..." repeats every N days.
-                        t1 = DateTime.Today.AddDays(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[0])).AddHours(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "")));
+                        _nextRunTime = DateTime.Today.AddDays(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[0])).AddHours(Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "")));
                         backFile();
                     }
                 }
@@ -319,46 +319,44 @@ namespace HostBackupHelp
                     // weekDay values are treated as 0-based and compared against getDayToWeek,
                     // which runs Monday=1 to Sunday=7, so 0 means Monday. Each stored day, one or
                     // two, is compared.
-                    if (_sm.weekDay.Split(new char[] { ',' }).Any(d => getDayToWeek(dtn) == Convert.ToInt32(d) + 1))
+                    if (_sm.weekDay.Split(new char[] { ',' }).Any(d => getDayToWeek(now) == Convert.ToInt32(d) + 1))
                     {
-                        DateTime dt = DateTime.Today.AddHours(Convert.ToInt32(_sm.weekTime.Replace(":00", "")));
-                        DateTime dt2 = System.DateTime.Now;
-                        TimeSpan ts6 = dt - dt2;
-                        if (ts6.TotalSeconds <= 1 && ts6.TotalSeconds >= 0)
+                        DateTime weekRunTime = DateTime.Today.AddHours(Convert.ToInt32(_sm.weekTime.Replace(":00", "")));
+                        TimeSpan untilWeekRun = weekRunTime - DateTime.Now;
+                        if (untilWeekRun.TotalSeconds <= 1 && untilWeekRun.TotalSeconds >= 0)
                         {
                             backFile();
                         }
                     }
                 }
-                DateTime dt4 = new DateTime();
+                DateTime retryTime;
                 // With no stored ExceptionTask time, the default retry is tomorrow at the
                 // scheduled hour. In that case isErr is normally "0", so nothing fires.
                 if (string.IsNullOrEmpty(GetXmlContentByattr("ExceptionTask", "ExecuteTime")))
                 {
-                    int dt3 = 0;
+                    int retryHour;
                     if (_sm.isdayandweek == 0)
                     {
-                        dt3 = Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", ""));
+                        retryHour = Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", ""));
                     }
                     else
                     {
-                        dt3 = Convert.ToInt32(_sm.weekTime.Replace(":00", ""));
+                        retryHour = Convert.ToInt32(_sm.weekTime.Replace(":00", ""));
                     }
-                    dt4 = DateTime.Today.AddDays(1).AddHours(dt3);
+                    retryTime = DateTime.Today.AddDays(1).AddHours(retryHour);
                 }
                 else
                 {
                     // Parsed with the current culture. It reads the same format written by
-                    // dt4.ToString() in closeRobocopyToXml and in the probe.
-                    dt4 = Convert.ToDateTime(GetXmlContentByattr("ExceptionTask", "ExecuteTime"));
+                    // retryTime.ToString() in closeRobocopyToXml and in the probe.
+                    retryTime = Convert.ToDateTime(GetXmlContentByattr("ExceptionTask", "ExecuteTime"));
                 }
-                DateTime dt5 = System.DateTime.Now;
-                TimeSpan ts7 = dt4 - dt5;
+                TimeSpan untilRetry = retryTime - DateTime.Now;
                 // The pending retry is taken only while isErr is "1". A successful run clears it
                 // in the output handler.
                 if (GetXmlContentByattr("ExceptionTask", "isErr") == "1")
                 {
-                    if (ts7.TotalSeconds <= 1 && ts7.TotalSeconds >= 0)
+                    if (untilRetry.TotalSeconds <= 1 && untilRetry.TotalSeconds >= 0)
                     {
                         backFile();
                     }
@@ -378,14 +376,14 @@ namespace HostBackupHelp
             {
                 process[i].Kill();
             }
-            if (string.IsNullOrEmpty(getPath))
+            if (string.IsNullOrEmpty(_sharePath))
             {
-                getPath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
+                _sharePath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
             }
             //这段时间如果有磁盘共享还没有删除，这里就把磁盘共享一起删除了。
-            if (IsOkCmdNetUse(getPath))
+            if (IsOkCmdNetUse(_sharePath))
             {                       
-                if(ExecuteByCmd("net use " + getPath + " /del /Y", ref errmsg))
+                if(ExecuteByCmd("net use " + _sharePath + " /del /Y", ref errmsg))
                 {
                     log.WriteInfoLog("已关闭磁盘共享");
                 }
@@ -402,12 +400,12 @@ namespace HostBackupHelp
         public void closeRobocopyToXml()
         {
             //获取路径
-            if (string.IsNullOrEmpty(getPath))
+            if (string.IsNullOrEmpty(_sharePath))
             {
-                getPath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
+                _sharePath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
             }
             log.WriteInfoLog("由于异常关闭服务，记录时间到配置文件中。");
-            string cmdfileArg = "net use " + getPath + " /del /Y";
+            string cmdfileArg = "net use " + _sharePath + " /del /Y";
             ExecuteByCmd(cmdfileArg, ref errmsg);
             Process[] process = Process.GetProcessesByName("Robocopy");
             for (int i = 0; i < process.Length; i++)
@@ -416,18 +414,18 @@ namespace HostBackupHelp
             }
             //文件备份超时或者中间出错，下个计划那天执行
             _sm = GetXmlToModel();
-            int dt3 = 0;
+            int retryHour;
             if (_sm.isdayandweek == 0)
             {
-                dt3 = Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", ""));
+                retryHour = Convert.ToInt32(_sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", ""));
             }
             else
             {
-                dt3 = Convert.ToInt32(_sm.weekTime.Replace(":00", ""));
+                retryHour = Convert.ToInt32(_sm.weekTime.Replace(":00", ""));
             }
-            DateTime dt4 = DateTime.Today.AddDays(1).AddHours(dt3);
-            log.WriteInfoLog("服务关闭记录的时间" + dt4.ToString());
-            SetStrToXMl("ExceptionTask", "ExecuteTime", dt4.ToString());
+            DateTime retryTime = DateTime.Today.AddDays(1).AddHours(retryHour);
+            log.WriteInfoLog("服务关闭记录的时间" + retryTime.ToString());
+            SetStrToXMl("ExceptionTask", "ExecuteTime", retryTime.ToString());
             SetStrToXMl("ExceptionTask", "isErr", "1");
         }
 
@@ -484,23 +482,23 @@ namespace HostBackupHelp
                     _timeoutTr.Close();
                     _timeoutTr.Dispose();
                 }
-                if (_sttr != null)
+                if (_probeTimer != null)
                 {
-                    _sttr.Close();
-                    _sttr.Dispose();
+                    _probeTimer.Close();
+                    _probeTimer.Dispose();
                 }
                 _carryMsg = 0;
                 _cmd = null;
                 //初始化超时时间                 
                 TimeOutMillisecond = Convert.ToInt32(_sm.timeOut) * 60 * 60 * 1000;
                 log.WriteInfoLog("-----------------------------" + DateTime.Now.ToString() + "---------------------------------");
-                getPath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
+                _sharePath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
                 // Stops any robocopy still running and removes an existing connection to the share
                 // before mapping it again with fresh credentials.
                 closeRobocopy();
                 log.WriteInfoLog("备份磁盘建立中,请等待");  
                 //创建共享磁盘，用cmd命令来创建共享盘，可实现有账户共享
-                string cmdfileArg = string.Format("net use {0} /user:\"{1}\\{2}\" \"{3}\" ", getPath, _sm.ipPath.Trim(), _sm.userName.Trim(), _sm.userPwd.Trim());
+                string cmdfileArg = string.Format("net use {0} /user:\"{1}\\{2}\" \"{3}\" ", _sharePath, _sm.ipPath.Trim(), _sm.userName.Trim(), _sm.userPwd.Trim());
                 // The mapping counts as successful only if cmd wrote nothing to stderr (see
                 // ExecuteByCmd).
                 if (ExecuteByCmd(cmdfileArg, ref errmsg))
@@ -513,10 +511,10 @@ namespace HostBackupHelp
                     _timeoutTr.Start();
                     // The connectivity probe runs once a minute. errnum starts at 1 and counts
                     // consecutive failed writes.
-                    _sttr = new System.Timers.Timer();
-                    _sttr.Interval = 60000;
-                    _sttr.Elapsed += _sttr_Elapsed;
-                    _sttr.Start();
+                    _probeTimer = new System.Timers.Timer();
+                    _probeTimer.Interval = 60000;
+                    _probeTimer.Elapsed += _probeTimer_Elapsed;
+                    _probeTimer.Start();
                     errnum = 1;
                     log.WriteInfoLog("备份磁盘共享建立成功");
                     log.WriteInfoLog("文件备份开始");
@@ -527,7 +525,7 @@ namespace HostBackupHelp
                     // target that are missing from the source. /R:3 /W:0 allows three retries per
                     // file with no wait between them.
                     string StartFileArg = string.Format("robocopy {0}  \"{1}\\{2}\"  /mir /R:3 /W:0",
-                                                              "\"" + _sm.backList[_backRow] + "\"", getPath,
+                                                              "\"" + _sm.backList[_backRow] + "\"", _sharePath,
                                                               Path.GetFileNameWithoutExtension(_sm.backList[_backRow]));
                     //备份操作
                     log.WriteInfoLog(StartFileArg);
@@ -537,11 +535,11 @@ namespace HostBackupHelp
                 {
                     sendmailtostr("备份客户端邮件", "磁盘共享建立失败");
                     log.WriteInfoLog("磁盘共享建立失败,msg:" + errmsg);
-                    if (string.IsNullOrEmpty(getPath))
+                    if (string.IsNullOrEmpty(_sharePath))
                     {
-                        getPath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
+                        _sharePath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
                     }
-                    if (ExecuteByCmd("net use " + getPath + " /del /Y", ref errmsg))
+                    if (ExecuteByCmd("net use " + _sharePath + " /del /Y", ref errmsg))
                     {
                         // The value 4 is above 3, so the write probe treats the job as finished.
                         errnum = 4;
@@ -567,7 +565,7 @@ namespace HostBackupHelp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void _sttr_Elapsed(object sender, ElapsedEventArgs e)
+        private void _probeTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // A value above 3 marks the job as already ended by success, timeout or failure, so
             // the probe does nothing.
@@ -578,11 +576,11 @@ namespace HostBackupHelp
                     log.WriteInfoLog("尝试第" + errnum + "次写入文件");
                     // Creates or overwrites test.txt at the share root. Any exception from this
                     // write is counted as a lost connection.
-                    using (FileStream iop = new FileStream(this.getPath + "\\test.txt", FileMode.Create, FileAccess.Write))
+                    using (FileStream stream = new FileStream(_sharePath + "\\test.txt", FileMode.Create, FileAccess.Write))
                     {
-                        StreamWriter util = new StreamWriter(iop);
-                        util.WriteLine(" ");
-                        util.Close();
+                        StreamWriter writer = new StreamWriter(stream);
+                        writer.WriteLine(" ");
+                        writer.Close();
                     }
 
                     log.WriteInfoLog("尝试写入成功");
@@ -605,16 +603,16 @@ namespace HostBackupHelp
                                 _timeoutTr.Close();
                                 _timeoutTr.Dispose();
                             }
-                            if (_sttr != null)
+                            if (_probeTimer != null)
                             {
-                                _sttr.Close();
-                                _sttr.Dispose();
+                                _probeTimer.Close();
+                                _probeTimer.Dispose();
                             }
-                            if (string.IsNullOrEmpty(getPath))
+                            if (string.IsNullOrEmpty(_sharePath))
                             {
-                                getPath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
+                                _sharePath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
                             }
-                            if (ExecuteByCmd("net use " + getPath + " /del /Y", ref errmsg))
+                            if (ExecuteByCmd("net use " + _sharePath + " /del /Y", ref errmsg))
                             {
                                 log.WriteInfoLog("尝试连接任务三次失败,已关闭磁盘共享");
                             }
@@ -625,8 +623,8 @@ namespace HostBackupHelp
                             }
 
                             // The retry is set for tomorrow at the planned hour, of the day or the week plan.
-                            DateTime dt4 = DateTime.Today.AddDays(1).AddHours(Convert.ToInt32(_sm.isdayandweek == 0 ? _sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "") : _sm.weekTime.Replace(":00", "")));
-                            SetStrToXMl("ExceptionTask", "ExecuteTime", dt4.ToString());
+                            DateTime retryTime = DateTime.Today.AddDays(1).AddHours(Convert.ToInt32(_sm.isdayandweek == 0 ? _sm.dayTime.Split(new char[] { '-' })[1].Replace(":00", "") : _sm.weekTime.Replace(":00", "")));
+                            SetStrToXMl("ExceptionTask", "ExecuteTime", retryTime.ToString());
                             SetStrToXMl("ExceptionTask", "isErr", "1");
                             sendmailtostr("备份客户端邮件", "尝试连接任务三次失败，已终止任务");
                             log.WriteInfoLog("尝试连接三次失败，已终止任务");
@@ -667,20 +665,20 @@ namespace HostBackupHelp
                     _timeoutTr.Close();
                     _timeoutTr.Dispose();
                 }
-                if (_sttr != null)
+                if (_probeTimer != null)
                 {
-                    _sttr.Close();
-                    _sttr.Dispose();
+                    _probeTimer.Close();
+                    _probeTimer.Dispose();
                 }
                 // A _carryMsg of 1 stops the output handler from starting further folders or
                 // reporting success.
                 _carryMsg = 1;
-                if (string.IsNullOrEmpty(getPath))
+                if (string.IsNullOrEmpty(_sharePath))
                 {
-                    getPath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
+                    _sharePath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
                 }
                 //关闭磁盘共享
-                if (ExecuteByCmd("net use " + getPath + " /del /Y ", ref errmsg))
+                if (ExecuteByCmd("net use " + _sharePath + " /del /Y ", ref errmsg))
                 {
                     log.WriteInfoLog("由于备份超时,已关闭磁盘共享");
                 }
@@ -962,7 +960,7 @@ namespace HostBackupHelp
         /// <returns></returns>
         private string GetXmlContentByattr(string _localName, string _attribute)
         {
-            string _check = string.Empty;
+            string _value = string.Empty;
             lock (obj)
             {
                 XmlTextReader reader = new XmlTextReader(_XmlPath);
@@ -972,10 +970,10 @@ namespace HostBackupHelp
                     {
                         if (reader.NodeType == XmlNodeType.Element && reader.LocalName == _localName)
                         {
-                            _check = reader.GetAttribute(_attribute);
+                            _value = reader.GetAttribute(_attribute);
                         }
                     }
-                    return _check;
+                    return _value;
                 }
                 catch (Exception ex)
                 {
@@ -1041,9 +1039,9 @@ namespace HostBackupHelp
                             sm.ipPath = reader.GetAttribute("ipPath");
                             sm.userName = reader.GetAttribute("userName");
                             sm.userPwd = reader.GetAttribute("userPwd");
-                            // getPath is rebuilt on every load, so later cleanup targets the share
+                            // _sharePath is rebuilt on every load, so later cleanup targets the share
                             // of the current settings.
-                            getPath = string.Format(@"\\{0}\{1}", sm.ipPath, sm.userName);
+                            _sharePath = string.Format(@"\\{0}\{1}", sm.ipPath, sm.userName);
                         }
                         if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "ScheduledTask")
                         {
@@ -1103,16 +1101,16 @@ namespace HostBackupHelp
             {
                 XmlDocument xdoc = new XmlDocument();
                 xdoc.Load(_XmlPath);
-                XmlAttributeCollection _collection = (xdoc.SelectSingleNode("/Settings/UserSettings") as XmlElement).Attributes;
-                _collection["ipPath"].Value = _sm.ipPath;
-                _collection["userName"].Value = _sm.userName;
-                _collection["userPwd"].Value = _sm.userPwd;
-                XmlAttributeCollection _collection1 = (xdoc.SelectSingleNode("/Settings/ScheduledTask") as XmlElement).Attributes;
-                _collection1["isdayandweek"].Value = _sm.isdayandweek.ToString();
-                _collection1["dayTime"].Value = _sm.dayTime;
-                _collection1["weekDay"].Value = _sm.weekDay;
-                _collection1["weekTime"].Value = _sm.weekTime;
-                _collection1["timeOut"].Value = _sm.timeOut;
+                XmlAttributeCollection _userSettings = (xdoc.SelectSingleNode("/Settings/UserSettings") as XmlElement).Attributes;
+                _userSettings["ipPath"].Value = _sm.ipPath;
+                _userSettings["userName"].Value = _sm.userName;
+                _userSettings["userPwd"].Value = _sm.userPwd;
+                XmlAttributeCollection _scheduledTask = (xdoc.SelectSingleNode("/Settings/ScheduledTask") as XmlElement).Attributes;
+                _scheduledTask["isdayandweek"].Value = _sm.isdayandweek.ToString();
+                _scheduledTask["dayTime"].Value = _sm.dayTime;
+                _scheduledTask["weekDay"].Value = _sm.weekDay;
+                _scheduledTask["weekTime"].Value = _sm.weekTime;
+                _scheduledTask["timeOut"].Value = _sm.timeOut;
                 string _backlist = string.Empty;
                 // The folders are written back comma-joined, the same form that GetXmlToModel
                 // splits on. A path that contains a comma would be split in two on the next read.
@@ -1124,11 +1122,11 @@ namespace HostBackupHelp
 
 
 
-                XmlAttributeCollection _collection2 = (xdoc.SelectSingleNode("/Settings/emailInfo") as XmlElement).Attributes;
-                _collection2["emailAccount"].Value = _sm.emailAccount;
-                _collection2["emailPwd"].Value = _sm.emailPwd;
-                _collection2["emailStmp"].Value = _sm.emailStmp;
-                _collection2["emailToPath"].Value = _sm.emailToPath;
+                XmlAttributeCollection _emailInfo = (xdoc.SelectSingleNode("/Settings/emailInfo") as XmlElement).Attributes;
+                _emailInfo["emailAccount"].Value = _sm.emailAccount;
+                _emailInfo["emailPwd"].Value = _sm.emailPwd;
+                _emailInfo["emailStmp"].Value = _sm.emailStmp;
+                _emailInfo["emailToPath"].Value = _sm.emailToPath;
                 xdoc.Save(_XmlPath);
                 return true;
             }
@@ -1273,19 +1271,19 @@ namespace HostBackupHelp
                                 _timeoutTr.Close();
                                 _timeoutTr.Dispose();
                             }
-                            if(_sttr!=null)
+                            if(_probeTimer!=null)
                             {
-                                _sttr.Close();
-                                _sttr.Dispose();
+                                _probeTimer.Close();
+                                _probeTimer.Dispose();
                             }
                             // Setting errnum above 3 turns later ticks of the write probe into
                             // no-ops, in case one is already queued when the timer is closed.
                             errnum = 4;
-                            if (string.IsNullOrEmpty(getPath))
+                            if (string.IsNullOrEmpty(_sharePath))
                             {
-                                getPath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
+                                _sharePath = string.Format(@"\\{0}\{1}", _sm.ipPath, _sm.userName);
                             }
-                            if (ExecuteByCmd("net use " + getPath + " /del /Y",ref errmsg))
+                            if (ExecuteByCmd("net use " + _sharePath + " /del /Y",ref errmsg))
                             {
                                 log.WriteInfoLog("已关闭磁盘共享");
                             }
@@ -1294,7 +1292,7 @@ namespace HostBackupHelp
                                 log.WriteErrLog("关闭磁盘共享失败"+errmsg);
                             }
                                                         
-                            // An empty ExecuteTime and isErr "0" mark the job as done. Tm_Elapsed
+                            // An empty ExecuteTime and isErr "0" mark the job as done. _scheduleTimer_Elapsed
                             // then stops running the next-day retry and falls back to the
                             // scheduled hour.
                             SetStrToXMl("ExceptionTask", "ExecuteTime", "");
@@ -1317,7 +1315,7 @@ namespace HostBackupHelp
                             _tid = _backRow;
                             log.WriteInfoLog("执行exited第" + (_backRow + 1) + "个备份地址-" + _sm.backList[_backRow]);
                             string StartFileArg = string.Format("robocopy {0}  \"{1}\\{2}\"  /mir /R:3 /W:0",
-                                                                    "\"" + _sm.backList[_backRow] + "\"", getPath,
+                                                                    "\"" + _sm.backList[_backRow] + "\"", _sharePath,
                                                                    Path.GetFileNameWithoutExtension(_sm.backList[_backRow]));
                             // The new process reports back to this same handler, which chains the
                             // rest of the list. The method runs on a thread-pool thread, so taking

@@ -30,7 +30,7 @@ namespace HostBackup.Tests
             Host.Reset();
             Window.Run(w => { });
             Host.SetXml("immediate", "isExecute", "1");
-            Call(new HelpClass(), "_tis_Elapsed");
+            Call(new HelpClass(), "pollTimer_Elapsed");
             Assert.Contains("参数配置地址不能为空", Host.Logs("Error"));
             Assert.Equal("0", Host.Xml("immediate", "isExecute"));
 
@@ -38,7 +38,7 @@ namespace HostBackup.Tests
             Host.ValidSettings();
             Host.SetXml("backpathList", null, "");
             Host.SetXml("immediate", "isExecute", "1");
-            Call(new HelpClass(), "_tis_Elapsed");
+            Call(new HelpClass(), "pollTimer_Elapsed");
             Assert.Contains("备份列表不能为空", Host.Logs("Error"));
             Assert.Equal("", Host.Connections());
         }
@@ -53,7 +53,7 @@ namespace HostBackup.Tests
             HelpClass help = new HelpClass();
             lock (Sync)
             {
-                Call(help, "_tis_Elapsed");
+                Call(help, "pollTimer_Elapsed");
                 Assert.True(Host.WaitFor(() => Host.Logs("Info").Contains("由于备份超时,已关闭磁盘共享")));
             }
             Assert.True(Host.WaitFor(() => Host.Mails().Contains("由于备份超时，已终止此次备份")));
@@ -63,7 +63,7 @@ namespace HostBackup.Tests
 
             Host.SetXml("ScheduledTask", "timeOut", "72");
             Host.SetXml("immediate", "isExecute", "1");
-            Call(help, "_tis_Elapsed");
+            Call(help, "pollTimer_Elapsed");
             Assert.True(Host.WaitFor(() => Host.Logs("Info").Contains("备份完成,等待下次备份")));
             Assert.True(File.Exists(Host.Share + "/photos/b.txt"));
         }
@@ -82,7 +82,7 @@ namespace HostBackup.Tests
             }
             HelpClass help = new HelpClass();
             Host.SetXml("immediate", "isExecute", "1");
-            Call(help, "_tis_Elapsed");
+            Call(help, "pollTimer_Elapsed");
             // The first copy is held (SIGSTOP) as soon as it runs, so that backup is still going.
             Process[] copy = new Process[0];
             for (int i = 0; i < 100000 && copy.Length == 0; i++)
@@ -92,7 +92,7 @@ namespace HostBackup.Tests
             kill(copy[0].Id, 19);
             Timer first = (Timer)typeof(HelpClass).GetProperty("_timeoutTr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(help, null);
             Host.SetXml("immediate", "isExecute", "1");
-            Call(help, "_tis_Elapsed");
+            Call(help, "pollTimer_Elapsed");
             Assert.False(first.Enabled);
             Assert.True(Host.WaitFor(() => Host.Logs("Info").Contains("备份完成,等待下次备份")));
             Assert.True(File.Exists(Host.Share + "/photos/b.txt"));
@@ -108,13 +108,13 @@ namespace HostBackup.Tests
             Host.SetXml("ExecuteTask", "isExecute", "1");
             Host.SetXml("ExecuteTask", "enforce", "1");
             HelpClass help = new HelpClass();
-            Call(help, "_tis_Elapsed");
-            Timer first = Field<Timer>(help, "tm");
-            Assert.Equal(DateTime.Today.AddDays(2).AddHours(12), Field<DateTime>(help, "t1"));
+            Call(help, "pollTimer_Elapsed");
+            Timer first = Field<Timer>(help, "_scheduleTimer");
+            Assert.Equal(DateTime.Today.AddDays(2).AddHours(12), Field<DateTime>(help, "_nextRunTime"));
             Assert.Equal("0", Host.Xml("ExecuteTask", "enforce"));
             Host.SetXml("ExecuteTask", "enforce", "1");
-            Call(help, "_tis_Elapsed");
-            Timer second = Field<Timer>(help, "tm");
+            Call(help, "pollTimer_Elapsed");
+            Timer second = Field<Timer>(help, "_scheduleTimer");
             bool firstRuns = first.Enabled, secondRuns = second.Enabled;
             first.Stop();
             second.Stop();
