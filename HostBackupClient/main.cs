@@ -26,7 +26,7 @@ namespace HostBackupClient
         /// <summary>
         /// 加载配置文件到界面上 
         /// </summary>
-        private void Form1_Load(object sender, EventArgs e)
+        private void main_Load(object sender, EventArgs e)
         {
             //创建配置文件
             createXml();
@@ -368,19 +368,19 @@ namespace HostBackupClient
                 }
                 // Success here means nothing was written to standard error, not a zero exit code.
                 // A command that fails silently therefore counts as success.
-                string k = p.StandardError.ReadToEnd();
+                string std = p.StandardError.ReadToEnd();
                 p.StandardError.Close();
-                if (string.IsNullOrEmpty(k))
+                if (string.IsNullOrEmpty(std))
                 {
                     flag = true;
                 }
                 else
                 {
-                    log.WriteErrLog(k);
+                    log.WriteErrLog(std);
                 }
                 // errmsg is overwritten on every call, so callers see only the error text from the
                 // last command.
-                errmsg = k; 
+                errmsg = std; 
             }
             catch (Exception ex)
             {
@@ -405,8 +405,7 @@ namespace HostBackupClient
         /// <returns></returns>
         private static bool IsOkCmdNetUse(string _Ip, string _uName,bool isrestore)
         {
-            bool rs = false;
-            string cmdText = string.Empty;
+            string cmdText;
             if (isrestore)
             {
                   cmdText = string.Format("net use | findstr /c:\"\\\\{0}\\{1}\\SoldetiaRecovery\"", _Ip.Replace("\"", string.Empty), _uName.Replace("\"", string.Empty));
@@ -463,7 +462,7 @@ namespace HostBackupClient
                 p.Close();
                 p.Dispose();
             }
-            return rs;
+            return false;
         }
 
  		/// <summary>
@@ -609,7 +608,6 @@ namespace HostBackupClient
             reader.XmlResolver = null;
             try
             { 
-                string CurrentTaskID = string.Empty;
                 while (reader.Read())
                 {
                     //对象用户密码
@@ -708,7 +706,7 @@ namespace HostBackupClient
         private void btnFastexe_Click(object sender, EventArgs e)
         {    
             // The button caption acts as the record of the service state. "启用任务" means the service
-            // is not running, as set in Form1_Load.
+            // is not running, as set in main_Load.
             if (btnTaskStartOrClose.Text.Equals("启用任务"))
             {
                 MessageBox.Show("请先启用任务");
@@ -766,7 +764,6 @@ namespace HostBackupClient
                 reader.XmlResolver = null;
                 try
                 {
-                    string CurrentTaskID = string.Empty; 
                     while (reader.Read())
                     {
                         //获取用户名密码
@@ -831,7 +828,7 @@ namespace HostBackupClient
                             txtToPath.Text = reader.GetAttribute("emailToPath");
                             // Any value other than "0", including a missing attribute, shows the
                             // alert switch as on.
-                            cbxStartEmail.Checked = (reader.GetAttribute("isStart") == "0" ? false : true);
+                            cbxStartEmail.Checked = reader.GetAttribute("isStart") != "0";
                         }
                     }
                 }
@@ -859,7 +856,6 @@ namespace HostBackupClient
             reader.XmlResolver = null;
             try
             {
-                string CurrentTaskID = string.Empty; 
                 while (reader.Read())
                 {
                     //获取用户名密码
@@ -936,9 +932,9 @@ namespace HostBackupClient
             
             log.WriteInfoLog("启用服务安装");
             // Takes the system drive root. Example: C:\Windows\system32 gives C:\.
-            string getWinPath = Environment.SystemDirectory.Substring(0, 3);
+            string systemDrive = Environment.SystemDirectory.Substring(0, 3);
             //安装工具的位置
-            string InstallUtilPath = getWinPath + @"Windows\Microsoft.NET\Framework\v2.0.50727\InstallUtil.exe";
+            string InstallUtilPath = systemDrive + @"Windows\Microsoft.NET\Framework\v2.0.50727\InstallUtil.exe";
             //安装的服务
             string serviceExe = AppDomain.CurrentDomain.BaseDirectory + "HostBackupService.exe";
 
@@ -967,8 +963,8 @@ namespace HostBackupClient
                 if (File.Exists(InstallUtilPath))
                 {
                     log.WriteInfoLog("服务安装中");
-                    bool ssbool = Cmd(serviceExe, ref errmsg);
-                    if (string.IsNullOrEmpty(errmsg)&& ssbool)
+                    bool installed = Cmd(serviceExe, ref errmsg);
+                    if (string.IsNullOrEmpty(errmsg)&& installed)
                     {
                         log.WriteInfoLog("安装服务成功");
                     }
@@ -1029,17 +1025,17 @@ namespace HostBackupClient
                 }
                 // Standard error is read only after the process has exited. Any text on it counts
                 // as failure, and that text is handed back through errmsg.
-                string k = p.StandardError.ReadToEnd();
+                string std = p.StandardError.ReadToEnd();
                 p.StandardError.Close();
-                if (string.IsNullOrEmpty(k))
+                if (string.IsNullOrEmpty(std))
                 {
                     flag = true;
                 }
                 else
                 {
-                    log.WriteErrLog(k);
+                    log.WriteErrLog(std);
                 }
-                errmsg = k;
+                errmsg = std;
             }
             catch (Exception ex)
             {
@@ -1336,7 +1332,6 @@ namespace HostBackupClient
                 //设置保存路径
                 string path = string.Empty;
                 int count = lsvBackPath.Items.Count;
-                string[] item = new string[count];
                 for (int i = 0; i < count; i++)
                 {
                     // Folders that no longer exist are dropped without notice. Example: C:\a and
@@ -1349,9 +1344,9 @@ namespace HostBackupClient
                 //备份路径
                 myXmlDocument.SelectSingleNode("/Settings/backpathList").InnerText = path.TrimEnd(new char[] { ',' });
                 //立即执行一次备份
-                XmlNode node1 = myXmlDocument.SelectSingleNode("/Settings/immediate");
-                XmlAttributeCollection attributeTask1 = node1.Attributes;
-                attributeTask1["isExecute"].Value = "1";
+                XmlNode node = myXmlDocument.SelectSingleNode("/Settings/immediate");
+                XmlAttributeCollection attributeTask = node.Attributes;
+                attributeTask["isExecute"].Value = "1";
                 //标记点击的按钮 配置文件保存
                 XmlNode ExecuteTaskNode = myXmlDocument.SelectSingleNode("/Settings/ExecuteTask");
                 XmlAttributeCollection ExecuteTaskAttributes = ExecuteTaskNode.Attributes;
@@ -1408,18 +1403,18 @@ namespace HostBackupClient
             try
             {
                 myXmlDocument.Load(_XmlPath);
-                XmlNode emailInfoNode = myXmlDocument.SelectSingleNode("/Settings/ScheduledTask");
-                XmlAttributeCollection emailInfoAttributes = emailInfoNode.Attributes;
+                XmlNode ScheduledTaskNode = myXmlDocument.SelectSingleNode("/Settings/ScheduledTask");
+                XmlAttributeCollection ScheduledTaskAttributes = ScheduledTaskNode.Attributes;
                 if (rdbDay.Checked)
                 {
-                    emailInfoAttributes["isdayandweek"].Value = "0";
+                    ScheduledTaskAttributes["isdayandweek"].Value = "0";
                     // Stored as days-hour, for example 3 and 02:00 become "3-02:00", which
                     // getsetting splits again.
-                    emailInfoAttributes["dayTime"].Value = txtDay.Text + "-" + cbxDayTime.Text;
+                    ScheduledTaskAttributes["dayTime"].Value = txtDay.Text + "-" + cbxDayTime.Text;
                 }
                 else
                 {
-                    emailInfoAttributes["isdayandweek"].Value = "1";
+                    ScheduledTaskAttributes["isdayandweek"].Value = "1";
                     string weekday = string.Empty;
                     for (int i = 0; i < ckbWeek.Items.Count; i++)
                     {
@@ -1431,16 +1426,16 @@ namespace HostBackupClient
                             weekday += i + ",";
                         }
                     }
-                    emailInfoAttributes["weekDay"].Value = weekday.TrimEnd(new char[] { ',' });
-                    emailInfoAttributes["weekTime"].Value = cbxWeekTime.Text;
+                    ScheduledTaskAttributes["weekDay"].Value = weekday.TrimEnd(new char[] { ',' });
+                    ScheduledTaskAttributes["weekTime"].Value = cbxWeekTime.Text;
                 }
                 // The timeout is stored as typed, in hours, according to the label beside it.
-                emailInfoAttributes["timeOut"].Value = txtTimeOut.Text;
+                ScheduledTaskAttributes["timeOut"].Value = txtTimeOut.Text;
 
                 //立即执行一次备份
-                XmlNode node1 = myXmlDocument.SelectSingleNode("/Settings/immediate");
-                XmlAttributeCollection attributeTask1 = node1.Attributes;
-                attributeTask1["isExecute"].Value = "1";
+                XmlNode node = myXmlDocument.SelectSingleNode("/Settings/immediate");
+                XmlAttributeCollection attributeTask = node.Attributes;
+                attributeTask["isExecute"].Value = "1";
                 //标记点击的按钮 配置文件保存
                 XmlNode ExecuteTaskNode = myXmlDocument.SelectSingleNode("/Settings/ExecuteTask");
                 XmlAttributeCollection ExecuteTaskAttributes = ExecuteTaskNode.Attributes;
